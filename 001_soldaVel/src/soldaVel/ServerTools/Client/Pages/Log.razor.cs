@@ -244,7 +244,7 @@ namespace soldaVel.ServerTools.Client.Pages
 
                 if (!ThreadIsRunning)
                 {
-                    TailThread = new Thread(TailFile);
+                    TailThread = new Thread(TailFile) { IsBackground = true };
                     TailThread.Start();
                 }
 
@@ -304,8 +304,9 @@ namespace soldaVel.ServerTools.Client.Pages
         }
 
         /// <summary>
-        /// Runs on its own thread, polling every 500 ms; while the flag is set the loop never ends
-        /// on its own, only through the short-file exit below.
+        /// Runs on its own background thread, which does not keep the process alive, polling every
+        /// 500 ms; while the flag is set the loop never ends on its own, only through the
+        /// short-file exit below.
         /// </summary>
         private async void TailFile()
         {

@@ -12,7 +12,7 @@ namespace soldaVel.ServerTools.Client.Services
         public UpdateHandlerWindows(ConfigStore configStore, IHttpClientFactory clientFactory, ILogger<IUpdateHandler> logger)
         {
             _httpClient = clientFactory.CreateClient(nameof(IUpdateHandler));
-            _httpClient.BaseAddress = new Uri("https://download.t2med.de/");
+            _httpClient.BaseAddress ??= new Uri("https://download.t2med.de/");
             _configStore = configStore;
             _logger = logger;
         }
@@ -78,11 +78,11 @@ namespace soldaVel.ServerTools.Client.Services
                     return false;
                 }
 
-                string downloadPath = Path.Combine(downloadFolder, "T2med-Setup-" + version + ".zip");
+                string downloadPath = Path.Combine(downloadFolder, "T2med-Setup-Win-" + version + ".zip");
                 string exePath = Path.Combine(downloadFolder, "T2med-Setup-" + version + ".exe");
                 string extractedPath = Path.Combine(downloadFolder, "T2med-Setup-" + version + ".dat");
 
-                string fileName = $@"T2med-Setup-{version}.zip";
+                string fileName = $@"T2med-Setup-Win-{version}.zip";
                 string downloadUrl = $"download/t2med/{version}/{fileName}";
 
                 HttpResponseMessage responseHeaders = await _httpClient.SendAsync(new HttpRequestMessage(HttpMethod.Head, downloadUrl));

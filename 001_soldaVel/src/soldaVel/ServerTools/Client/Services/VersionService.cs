@@ -43,7 +43,7 @@ namespace soldaVel.ServerTools.Client.Services
         {
             return _configStore.Config.VersionDetectionMethod switch
             {
-                VersionDetectionMethod.API => await GetVersionApi(),
+                VersionDetectionMethod.Api => await GetVersionApi(),
                 VersionDetectionMethod.Log => await GetVersionLog(),
                 _ => null
             };
