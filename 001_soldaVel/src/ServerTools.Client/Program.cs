@@ -24,7 +24,6 @@ if (!app.Environment.IsDevelopment())
 }
 
 app.UseStaticFiles();
-app.UseRouting();
 
 app.MapBlazorHub();
 app.MapFallbackToPage("/_Host");
