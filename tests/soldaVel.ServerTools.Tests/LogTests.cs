@@ -51,6 +51,27 @@ public class LogTests : BunitContext
         JSInterop.VerifyInvoke("scrollToStart");
         await page.InvokeAsync(() => page.FindAll("button.btn-primary")[1].Click());
         Assert.True(page.Find("#autoscroll").HasAttribute("checked"));
+
+        // Once the page is left and the tail thread's cycle is over, new output is no longer followed.
+        await DisposeComponentsAsync();
+        await Task.Delay(1000);
+        int scrolls = JSInterop.Invocations["scrollToEnd"].Count;
+        File.AppendAllText(DirectoryHelper.GetT2LogFile(), "2026-12-13 11:00:01 INFO Auftrag 300 bearbeitet\n");
+        await Task.Delay(1500);
+        Assert.Equal(scrolls, JSInterop.Invocations["scrollToEnd"].Count);
+    }
+
+    [Fact]
+    public async Task A_short_log_is_followed_without_reloading()
+    {
+        Agent.WriteLog("2026-12-14 08:00:00 WARN Speicher knapp\n");
+        IRenderedComponent<Log> page = Render<Log>();
+        page.WaitForAssertion(() => page.Find("#logViewer"), Wait);
+
+        await Search(page, "speicher");
+        await Task.Delay(4500);
+
+        Assert.Equal("2026-12-14 08:00:00 WARN Speicher knapp", page.Find("#logViewerSearch").GetAttribute("value"));
     }
 
     // The tail thread renders every 500 ms, so each find and event runs on the renderer's dispatcher.

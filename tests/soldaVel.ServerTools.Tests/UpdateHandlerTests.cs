@@ -22,7 +22,8 @@ public class UpdateHandlerTests
     [Fact]
     public async Task Version_missing_on_the_site_is_not_ready()
     {
-        string downloadpath = Directory.CreateTempSubdirectory("download").FullName;
+        // A Downloadpath whose name holds "t2med" keeps its README.
+        string downloadpath = Directory.CreateTempSubdirectory("t2med-download").FullName;
         await using Agent agent = await Agent.Start(new() { Downloadpath = downloadpath });
         IUpdateHandler updateHandler = (await agent.Configured()).GetRequiredService<IUpdateHandler>();
 

@@ -39,8 +39,8 @@ namespace soldaVel.ServerTools.Client.Pages
         private bool SearchLoading { get; set; }
         private bool LogLoadingError { get; set; } = false;
         /// <summary>
-        /// File length at the moment of the full read; the tail thread starts reading from this
-        /// offset so no byte is shown twice.
+        /// Bytes taken by the full read; the tail thread starts reading from this offset so no
+        /// byte is shown twice.
         /// </summary>
         private long InitialBytesRead { get; set; } = 0;
         private Thread? TailThread { get; set; }
@@ -50,6 +50,10 @@ namespace soldaVel.ServerTools.Client.Pages
         /// </summary>
         private bool ThreadIsRunning { get; set; } = false;
         private System.Timers.Timer RetryTimer { get; set; } = new();
+        /// <summary>
+        /// Set when the page is left; the tail thread ends at its next cycle.
+        /// </summary>
+        private bool Disposed { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
@@ -225,13 +229,13 @@ namespace soldaVel.ServerTools.Client.Pages
                 // FileShare.ReadWrite lets the file open while the server process still has it
                 // open for writing.
                 FileStream stream = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                // Length is taken before reading; bytes written between this and the end of
-                // ReadToEnd can be read here and again by the tail thread.
-                InitialBytesRead = stream.Length;
                 var content = string.Empty;
                 using (var reader = new StreamReader(stream, GetEncoding()))
                 {
                     content = await reader.ReadToEndAsync();
+                    // The position after ReadToEnd, so bytes written during the read are counted
+                    // as read and not appended again by the tail thread.
+                    InitialBytesRead = stream.Position;
                     // A fresh load replaces the text the search ran on, so the old search is
                     // cleared.
                     SearchText.Value = "";
@@ -305,8 +309,7 @@ namespace soldaVel.ServerTools.Client.Pages
 
         /// <summary>
         /// Runs on its own background thread, which does not keep the process alive, polling every
-        /// 500 ms; while the flag is set the loop never ends on its own, only through the
-        /// short-file exit below.
+        /// 500 ms until the page is left or the file shrinks.
         /// </summary>
         private async void TailFile()
         {
@@ -317,7 +320,7 @@ namespace soldaVel.ServerTools.Client.Pages
 
             long lastReadLength = InitialBytesRead;
 
-            while (true)
+            while (!Disposed)
             {
                 Thread.Sleep(500);
 
@@ -328,17 +331,17 @@ namespace soldaVel.ServerTools.Client.Pages
                     try
                     {
                         long currentFileLength = new FileInfo(fileName).Length;
-                        // A file under 1024 bytes is taken as replaced or truncated: the thread
-                        // ends and the timer reloads the whole file, which starts a new thread.
-                        if (currentFileLength < 1024)
+                        // A file shorter than what was read is taken as replaced or truncated:
+                        // the thread ends and the timer reloads the whole file, which starts a new
+                        // thread.
+                        if (currentFileLength < lastReadLength)
                         {
                             RetryTimer.Enabled = true;
                             ThreadIsRunning = false;
                             break;
                         }
 
-                        // Only growth is read; a file that shrinks but stays at 1024 bytes or more
-                        // is not reread until it grows past the old length.
+                        // Only growth is read.
                         if (currentFileLength > lastReadLength)
                         {
                             using FileStream fs = new(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
@@ -374,9 +377,9 @@ namespace soldaVel.ServerTools.Client.Pages
 
                                 if (!string.IsNullOrWhiteSpace(SearchText.Value) && text.ToLower().Contains(SearchText.Value.ToLower()))
                                 {
-                                    // Matching is per chunk, not per line, so the whole chunk is
-                                    // appended, and a match split across two chunks is missed.
-                                    LogTextSearchResult += text;
+                                    // Only the chunk's matching lines are appended, as in DoSearch; a
+                                    // match split across two chunks is missed.
+                                    LogTextSearchResult += Environment.NewLine + string.Join(Environment.NewLine, text.Split(Environment.NewLine).Where(x => x.ToLower().Contains(SearchText.Value.ToLower())));
                                 }
 
                                 await InvokeAsync(StateHasChanged);
@@ -411,7 +414,7 @@ namespace soldaVel.ServerTools.Client.Pages
 
         public void Dispose()
         {
-            // The tail thread is not stopped here and keeps polling after the page is left.
+            Disposed = true;
             RetryTimer.Stop();
             RetryTimer.Dispose();
         }

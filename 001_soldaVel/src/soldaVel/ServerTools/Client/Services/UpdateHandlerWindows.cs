@@ -36,12 +36,12 @@ namespace soldaVel.ServerTools.Client.Services
                 File.Delete(readyFile);
 
                 // Delete old files and folders
-                foreach (string file in Directory.GetFiles(downloadFolder).Where(x => x.ToLower().Contains("t2med")))
+                foreach (string file in Directory.GetFiles(downloadFolder).Where(x => Path.GetFileName(x).ToLower().Contains("t2med")))
                 {
                     File.Delete(file);
                 }
 
-                foreach (string dir in Directory.GetDirectories(downloadFolder).Where(x => x.ToLower().Contains("t2med")))
+                foreach (string dir in Directory.GetDirectories(downloadFolder).Where(x => Path.GetFileName(x).ToLower().Contains("t2med")))
                 {
                     Directory.Delete(dir, true);
                 }
@@ -85,8 +85,9 @@ namespace soldaVel.ServerTools.Client.Services
                 string fileName = $@"T2med-Setup-Win-{version}.zip";
                 string downloadUrl = $"download/t2med/{version}/{fileName}";
 
-                HttpResponseMessage responseHeaders = await _httpClient.SendAsync(new HttpRequestMessage(HttpMethod.Head, downloadUrl));
-                string contentLength = responseHeaders.Content.Headers.FirstOrDefault(x => x.Key.ToLower() == "content-length").Value.FirstOrDefault();
+                using HttpRequestMessage request = new(HttpMethod.Head, downloadUrl);
+                using HttpResponseMessage responseHeaders = await _httpClient.SendAsync(request);
+                string? contentLength = responseHeaders.Content.Headers.FirstOrDefault(x => x.Key.ToLower() == "content-length").Value?.FirstOrDefault();
 
                 if (!File.Exists(downloadPath))
                 {

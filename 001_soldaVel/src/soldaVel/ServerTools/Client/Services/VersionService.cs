@@ -72,8 +72,8 @@ namespace soldaVel.ServerTools.Client.Services
 
             try
             {
-                FileStream fs = new(logFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                StreamReader sr = new(fs);
+                using FileStream fs = new(logFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                using StreamReader sr = new(fs);
 
 
 
