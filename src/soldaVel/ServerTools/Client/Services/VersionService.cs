@@ -85,14 +85,14 @@ namespace soldaVel.ServerTools.Client.Services
                         continue;
                     }
 
-                    foreach (string parts in line.Split('\''))
+                    foreach (string part in line.Split('\''))
                     {
-                        if (!Regex.IsMatch(parts, @"^-?\d+\.\d+\.\d+"))
+                        if (!Regex.IsMatch(part, @"^-?\d+\.\d+\.\d+"))
                         {
                             continue;
                         }
 
-                        return parts;
+                        return part;
                     }
 
                     break;
