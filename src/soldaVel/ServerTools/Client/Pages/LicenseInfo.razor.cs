@@ -12,7 +12,7 @@ namespace soldaVel.ServerTools.Client.Pages
     [Route("/license/info")]
     public class LicenseInfo : ComponentBase
     {
-        private Models.T2medLicenseInfo? Info;
+        private T2medLicenseInfo? Info;
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {

@@ -272,15 +272,9 @@ namespace soldaVel.ServerTools.Client.Pages
 
         private Encoding GetEncoding()
         {
-            var osPlatform = OSPlatform.Windows;
-            if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
-            {
-                osPlatform = OSPlatform.Linux;
-            }
-
             // Linux is read as UTF-8, everything else as Latin-1; the tail thread must decode with
             // the same choice or appended text would differ from the first load.
-            return osPlatform == OSPlatform.Linux ? Encoding.UTF8 : Encoding.Latin1;
+            return RuntimeInformation.IsOSPlatform(OSPlatform.Linux) ? Encoding.UTF8 : Encoding.Latin1;
         }
 
         private async Task ScrollTextAreaToEnd()
@@ -356,15 +350,9 @@ namespace soldaVel.ServerTools.Client.Pages
                                 if (bytesRead == 0)
                                     break;
 
-                                var osPlatform = OSPlatform.Windows;
-                                if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
-                                {
-                                    osPlatform = OSPlatform.Linux;
-                                }
-
                                 var text = "";
 
-                                if (osPlatform == OSPlatform.Linux)
+                                if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
                                 {
                                     text = Encoding.UTF8.GetString(buffer, 0, bytesRead);
                                 }
